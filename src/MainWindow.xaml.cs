@@ -70,6 +70,7 @@ namespace MoteTestConfig2
                 _DevBoard_ComboBox.PreviewKeyDown += UpdateDevSerialsNumbers;
                 _DevBoard_ComboBox.GotMouseCapture += UpdateDevSerialsNumbers;
                 this.Loaded += WindowLoadHandler;
+                this.Closed += WindowCloseHandler;
             }
             catch(Exception ex)
             {
@@ -404,7 +405,7 @@ namespace MoteTestConfig2
                 DataFile data = new DataFile(_ViewModel.SelectedConfig);
                 string info = null;
                 DataFileError loadResult = data.CheckFile(_ViewModel.SelectedConfig, out info);
-                if (loadResult == DataFileError.VALID)
+                if (loadResult == DataFileError.NO_ERROR)
                 {
                     AddToLogText("ERASING DEV BOARD...");
                     if (NordicCommandLineProgrammer.TryEraseEntireChip(_ViewModel.SelectedDevBoard, out nrfjprogOutput, out errorCode))
