@@ -19,9 +19,10 @@ namespace MoteTestConfig2.Data {
                 // Only the config path is quoted; the other values are inserted unquoted.
                 lGenMoteDbProcess.StartInfo.Arguments = $"{QuoteArgument(pTestConfigFileName)} {pSerialNumber} {pNumExpectedPages} {pMoteSerialNumber} {pPasskey}";
                 lGenMoteDbProcess.Start();
-                // Output is drained with ReadToEnd before the exit code is read, so the child
+                // Output is drained with ReadToEnd before waiting for the exit, so the child
                 // cannot stall on a full output pipe.
                 pProgramOutput.AddRange(lGenMoteDbProcess.StandardOutput.ReadToEnd().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None));
+                lGenMoteDbProcess.WaitForExit();
                 pExitCode = lGenMoteDbProcess.ExitCode;
                 lGenMoteDbProcess.Close();
             }
@@ -45,6 +46,7 @@ namespace MoteTestConfig2.Data {
                 lGenMoteDbProcess.StartInfo.Arguments = $"{QuoteArgument(pTestConfigFileName)} {pSerialNumber}";
                 lGenMoteDbProcess.Start();
                 pProgramOutput.AddRange(lGenMoteDbProcess.StandardOutput.ReadToEnd().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None));
+                lGenMoteDbProcess.WaitForExit();
                 pExitCode = lGenMoteDbProcess.ExitCode;
                 lGenMoteDbProcess.Close();
             }

@@ -64,6 +64,7 @@ namespace MoteTestConfig2.Data {
                 lNrfProcess.StartInfo.Arguments = string.Join(" ", pCommandLineArguments);
                 lNrfProcess.Start();
                 pProgramOutput.AddRange(lNrfProcess.StandardOutput.ReadToEnd().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None));
+                lNrfProcess.WaitForExit();
                 lExitCode = lNrfProcess.ExitCode;
                 lNrfProcess.Close();
             }
