@@ -40,9 +40,8 @@ namespace MoteTestConfig2
 
             if (pStartingSequenceNumber != 0)
             {
-                // The quotient is truncated to whole seconds before scaling, e.g. 2880 gives 1.44,
-                // then 1, so 1000 ms; any value below 2000, such as 1999, gives 0 ms.
-                _bootTimeMs = (int)((pStartingSequenceNumber / 2000.0)) * 1000;
+                // Scaled before truncating, e.g. 2880 gives 1.44, so 1440 ms, and 1999 gives 999 ms.
+                _bootTimeMs = (int)((pStartingSequenceNumber / 2000.0) * 1000);
             }
             return _bootTimeMs;
         }
@@ -63,9 +62,9 @@ namespace MoteTestConfig2
             if (c >= '0' && c <= '9')
                 return (uint)(c - '0');
 
-            // Any character that is not a digit maps to a value of at least 9 or wraps to a large
-            // number, which the base 9 check rejects.
-            return (uint)(c - 'A' + 10);
+            // Any character that is not a digit maps to a value of at least 10 or to uint.MaxValue,
+            // which the base 9 check rejects.
+            return c >= 'A' ? (uint)(c - 'A' + 10) : uint.MaxValue;
         }
 
         /// <summary>

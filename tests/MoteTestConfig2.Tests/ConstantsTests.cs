@@ -24,6 +24,13 @@ namespace MoteTestConfig2.Tests {
             Assert.Equal(pValid, Constants.IsValidPassKey(pPasskey));
         }
 
+        [Theory]
+        [InlineData(0, 2000)]
+        [InlineData(1000, 500)]
+        public void BootTimeIsHalfTheStartingSequenceNumberInMsOrTwoSecondsForZero(int pStartingSequenceNumber, int pBootTimeMs) {
+            Assert.Equal(pBootTimeMs, Constants.GetBootTimeMs(pStartingSequenceNumber));
+        }
+
         [Fact]
         public void GeneratedSerialAndPasskeyAreValid() {
             Assert.True(Constants.IsValidSerialNumber(Constants.GetRandomSerialNumber()));
