@@ -138,14 +138,15 @@ namespace MoteTestConfig2.Data {
             }
         }
         public void SetSerialNumberField(string pSerialNumber, string pPasskey) {
-            // When either value is absent, the moteid line is overwritten with a serial line
-            // followed by a new passkey line. A pairingcode line, if present, becomes a passkey
-            // line.
-            if (string.IsNullOrEmpty(SerialNumber) || string.IsNullOrEmpty(PassKey)) {
+            // When either line is absent, the moteid or serial line is overwritten with a serial
+            // line followed by a new passkey line. A pairingcode line, if present, becomes a
+            // passkey line. When both lines are present, even if empty, both are rewritten.
+            if (SerialNumber == null || PassKey == null) {
                 var lLines = File.ReadAllLines(FilePath).ToList();
                 var lFoundSerial = false;
                 for (var i = 0; i < lLines.Count && !lFoundSerial; i++) {
-                    if (lLines[i].ToLower().Replace(" ", string.Empty).Contains("moteid")) {
+                    var lName = lLines[i].ToLower().Replace(" ", string.Empty);
+                    if (lName.Contains("moteid") || lName.Contains("serialnumber")) {
                         lLines[i] = $"Serial Number, {pSerialNumber}";
                         lLines.Insert(i + 1, $"PassKey, {pPasskey}");
                         lFoundSerial = true;
@@ -172,12 +173,13 @@ namespace MoteTestConfig2.Data {
         }
         /// <summary>
         /// Replaces every occurrence of the old id text anywhere in the file, not just on the
-        /// MoteId line.
+        /// MoteId line. A file without an old id gets a MoteId line at the top.
         /// </summary>
         public void SetMoteId(string pMoteId) {
             var lOldId = MoteId;
             MoteId = pMoteId;
-            File.WriteAllText(FilePath, File.ReadAllText(FilePath).Replace(lOldId, MoteId));
+            var lText = File.ReadAllText(FilePath);
+            File.WriteAllText(FilePath, string.IsNullOrEmpty(lOldId) ? $"Mote Id, {MoteId}{System.Environment.NewLine}{lText}" : lText.Replace(lOldId, MoteId));
         }
         /// <summary>
         /// Rewrites every line whose name contains serialnumber or passkey. The file is rejoined

@@ -53,6 +53,28 @@ namespace MoteTestConfig2.Tests {
             Assert.Equal(new[] { "Serial Number, 011234567", $"PassKey, {lConfig.PassKey}" }, File.ReadAllLines(lPath));
         }
 
+        [Theory]
+        [InlineData("Serial Number, 011234567", "Data File, data.csv")]
+        [InlineData("Serial Number, 011234567", "PassKey, ", "Data File, data.csv")]
+        public void SerialWithoutPasskeyGetsPasskeyWrittenToFile(params string[] pLines) {
+            var lPath = _Folder.Write("TestA.CSV", pLines);
+
+            var lConfig = new TestConfig(lPath);
+
+            Assert.Equal("011234567", lConfig.SerialNumber);
+            Assert.True(Constants.IsValidPassKey(lConfig.PassKey));
+            Assert.Equal(new[] { "Serial Number, 011234567", $"PassKey, {lConfig.PassKey}", "Data File, data.csv" }, File.ReadAllLines(lPath));
+        }
+
+        [Fact]
+        public void MoteIdCanBeSetInConfigWithoutMoteIdLine() {
+            var lPath = _Folder.Write("TestA.CSV", "Serial Number, 011234567", "PassKey, 123 - 456");
+
+            new TestConfig(lPath).SetMoteId("7");
+
+            Assert.Equal("7", new TestConfig(lPath).MoteId);
+        }
+
         [Fact]
         public void BadNumberFailsNamingItsLine() {
             var lPath = _Folder.Write("TestA.CSV", "Test Id, T1", "Format Rev, abc");
