@@ -110,9 +110,9 @@ namespace MoteTestConfig2
             while (_DevCheckTaskRunning)
             {
                 List<int> devBoards = NordicCommandLineProgrammer.GetAllSerials();
-                // A selection of 0, meaning no board, never appears in the list. So with no board
-                // selected this branch fires on every pass, and each pass waits for OK.
-                if (!devBoards.Contains(_ViewModel.SelectedDevBoard))
+                // Skipped while no board is selected (0) and while a task or prompt has the
+                // overlay, so the monitor never shares its wait.
+                if (_ViewModel.SelectedDevBoard != 0 && !_LoadingAnimVisible && !devBoards.Contains(_ViewModel.SelectedDevBoard))
                 {
                     LoadingAnimationError("Selected dev board disconnected.\nPlease reconnect old one,\nor a new one will be selected.");
                     ToggleLoadingAnimation(false);
@@ -142,6 +142,7 @@ namespace MoteTestConfig2
 
         private void WindowCloseHandler(object sender, EventArgs e)
         {
+            _DevCheckTaskRunning = false;
             try
             {
                 _DevBoardCheckTask?.Dispose();
@@ -383,6 +384,7 @@ namespace MoteTestConfig2
                 // Rereads the selected config from disk so that edits made since start-up are
                 // programmed, then reselects the new instance.
                 TestConfig old = _ViewModel.SelectedConfig;
+                TestConfig reloadedConfig = new TestConfig(old.FilePath);
 
                 // Collection changes go through the Dispatcher because the collection is bound to
                 // the DataGrid.
@@ -391,8 +393,6 @@ namespace MoteTestConfig2
                     _ViewModel.TestConfigs.Remove(old);
                 });
 
-
-                TestConfig reloadedConfig = new TestConfig(old.FilePath);
 
                 this.Dispatcher.Invoke(() =>
                 {
