@@ -44,7 +44,7 @@ namespace MoteTestConfig2
                 {
                     // A board ID that is not an integer exits with code 2 before any programmer is
                     // touched.
-                    Environment.Exit(2);
+                    Environment.Exit((int)CommandLineInterfaceErrorCodes.BOARD_ID_IS_NOT_NUMBER);
                 }
             }
             else
@@ -83,33 +83,33 @@ namespace MoteTestConfig2
                             // starting sequence number is 0.
                             if (NordicCommandLineProgrammer.TryResetBoard(pBoardId, 2000, out _errCodeList, out _returnCode))
                             {
-                                Environment.Exit(0);
+                                Environment.Exit((int)CommandLineInterfaceErrorCodes.NO_ERROR);
                             }
                             else
                             {
-                                Environment.Exit(6);
+                                Environment.Exit((int)CommandLineInterfaceErrorCodes.FAILED_TO_RESET_BOARD);
                             }
                         }
                         else
                         {
-                            Environment.Exit(5);
+                            Environment.Exit((int)CommandLineInterfaceErrorCodes.FAILED_TO_LOAD_BOARD);
                         }
                     }
                     else
                     {
-                        Environment.Exit(4);
+                        Environment.Exit((int)CommandLineInterfaceErrorCodes.FAILED_TO_ERASE_BOARD);
                     }
                 }
                 else
                 {
-                    Environment.Exit(3);
+                    Environment.Exit((int)CommandLineInterfaceErrorCodes.BOARD_IS_NOT_CONNECTED);
                 }
             }
             catch (Exception)
             {
                 // Any exception from the steps above is reported as code 1, so the exit code never
                 // distinguishes an unexpected error from a clean abort.
-                Environment.Exit(1);
+                Environment.Exit((int)CommandLineInterfaceErrorCodes.FATAL_EXCEPTION);
             }
         }
     }

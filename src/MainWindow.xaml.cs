@@ -203,7 +203,7 @@ namespace MoteTestConfig2
             string fileName = null;
             try
             {
-                string[] configFileNames = Directory.GetFiles(Constants.PATH_TO_EXE_DIRECTORY, "Test*.CSV");
+                string[] configFileNames = Directory.GetFiles(Constants.PATH_TO_EXE_DIRECTORY, Constants.TEST_CONFIG_SEARCH_PATTERN);
                 foreach (string testFile in configFileNames)
                 {
                     try

@@ -104,17 +104,17 @@ namespace MoteTestConfig2.Data {
                     lDataFileError = DataFileError.MISSING_SEQUENCE;
                     pErrorDescription = $"Sequence {lPrevSequence + 1} missing";
                 }
-                // 2880 is the highest sequence accepted.
-                if (lDataPoint.Sequence > 2880 && lDataFileError < DataFileError.SEQUENCE_OUT_OF_RANGE) {
+                // MAX_SEQ_NUMBER is the highest sequence accepted.
+                if (lDataPoint.Sequence > Constants.MAX_SEQ_NUMBER && lDataFileError < DataFileError.SEQUENCE_OUT_OF_RANGE) {
                     lDataFileError = DataFileError.SEQUENCE_OUT_OF_RANGE;
-                    pErrorDescription = $"Sequence {lDataPoint.Sequence} > {2880}";
+                    pErrorDescription = $"Sequence {lDataPoint.Sequence} > {Constants.MAX_SEQ_NUMBER}";
                 }
                 if (lDataPoint.PointError == MoteEmulatorPointError.STABILITY_ERROR || lDataPoint.PointError == MoteEmulatorPointError.DATA_CHECK_ERROR) {
                     // Stability and data-check symbols are rejected on any sequence up to and
-                    // including 35.
-                    if (lDataPoint.Sequence <= 35 && lDataFileError < DataFileError.STABILITY_DATACHECK_BEFORE_DATACHECK_START) {
+                    // including DEFAULT_DATA_CHECK_START_TIME.
+                    if (lDataPoint.Sequence <= Constants.DEFAULT_DATA_CHECK_START_TIME && lDataFileError < DataFileError.STABILITY_DATACHECK_BEFORE_DATACHECK_START) {
                         lDataFileError = DataFileError.STABILITY_DATACHECK_BEFORE_DATACHECK_START;
-                        pErrorDescription = $"Sequence {lDataPoint.Sequence} has value of {lDataPoint.Value}.\nThis value cannot be used on or before point {35}";
+                        pErrorDescription = $"Sequence {lDataPoint.Sequence} has value of {lDataPoint.Value}.\nThis value cannot be used on or before point {Constants.DEFAULT_DATA_CHECK_START_TIME}";
                     }
                 }
 
@@ -134,7 +134,7 @@ namespace MoteTestConfig2.Data {
         public int GetExpectedNumberOfPages() {
             // Each page holds 256 points, rounded up: 257 points need 2 pages, and 0 points need
             // 0.
-            return (int)Math.Ceiling(DataPoints.Count / 256d);
+            return (int)Math.Ceiling(DataPoints.Count / (double)Constants.NUM_POINTS_PER_FLASH_PAGE);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace MoteTestConfig2.Data {
                 lGenMoteDbProcess.StartInfo.UseShellExecute = false;
                 lGenMoteDbProcess.StartInfo.CreateNoWindow = true;
                 lGenMoteDbProcess.StartInfo.RedirectStandardOutput = true;
-                lGenMoteDbProcess.StartInfo.FileName = "GenMoteDB.exe";
+                lGenMoteDbProcess.StartInfo.FileName = Constants.GEN_MOTE_DB_FILE_NAME;
                 // Only the config path is quoted; the other values are inserted unquoted.
                 lGenMoteDbProcess.StartInfo.Arguments = $"{QuoteArgument(pTestConfigFileName)} {pSerialNumber} {pNumExpectedPages} {pMoteSerialNumber} {pPasskey}";
                 lGenMoteDbProcess.Start();
@@ -42,7 +42,7 @@ namespace MoteTestConfig2.Data {
                 lGenMoteDbProcess.StartInfo.UseShellExecute = false;
                 lGenMoteDbProcess.StartInfo.CreateNoWindow = true;
                 lGenMoteDbProcess.StartInfo.RedirectStandardOutput = true;
-                lGenMoteDbProcess.StartInfo.FileName = "GenMoteDB.exe";
+                lGenMoteDbProcess.StartInfo.FileName = Constants.GEN_MOTE_DB_FILE_NAME;
                 lGenMoteDbProcess.StartInfo.Arguments = $"{QuoteArgument(pTestConfigFileName)} {pSerialNumber}";
                 lGenMoteDbProcess.Start();
                 pProgramOutput.AddRange(lGenMoteDbProcess.StandardOutput.ReadToEnd().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None));

@@ -59,7 +59,7 @@ namespace MoteTestConfig2.Data {
                 lNrfProcess.StartInfo.UseShellExecute = false;
                 lNrfProcess.StartInfo.CreateNoWindow = true;
                 lNrfProcess.StartInfo.RedirectStandardOutput = true;
-                lNrfProcess.StartInfo.FileName = "nrfjprog.exe";
+                lNrfProcess.StartInfo.FileName = Constants.NRF_CLI_PROGRAMMER_FILE_NAME;
                 // Arguments are joined with single spaces and are not quoted.
                 lNrfProcess.StartInfo.Arguments = string.Join(" ", pCommandLineArguments);
                 lNrfProcess.Start();

@@ -11,7 +11,7 @@ namespace MoteTestConfig2.Models
     {
         #region Fields
 
-        string _Title = "Mote Test Config | V" + Constants.SOFTWARE_VERSION + " | Built: " + Constants.BUILD_DATE + " | Build: 4499";
+        string _Title = "Mote Test Config | V" + Constants.SOFTWARE_VERSION + " | Built: " + Constants.BUILD_DATE + " | Build: " + SvnRevision.REVISION;
         ObservableCollection<TestConfig> _TestConfigs = new ObservableCollection<TestConfig>();
 
         TestConfig _SelectedConfig;
