@@ -63,7 +63,7 @@ namespace MoteTestConfig2
         private void ProgramBoard(int pBoardId, string pTestConfigFile)
         {
             int _returnCode = 0;
-            var _errCodeList = new List<string>();
+            var _programOutput = new List<string>();
             // Only the file name is passed on, so any directory given on the command line is
             // dropped.
             var _fileName = Path.GetFileName(pTestConfigFile);
@@ -75,13 +75,13 @@ namespace MoteTestConfig2
                 // exits with 3 instead of failing inside the erase.
                 if (NordicCommandLineProgrammer.GetAllSerials().Contains(pBoardId))
                 {
-                    if (NordicCommandLineProgrammer.TryEraseEntireChip(pBoardId, out _errCodeList, out _returnCode))
+                    if (NordicCommandLineProgrammer.TryEraseEntireChip(pBoardId, out _programOutput, out _returnCode))
                     {
-                        if (GenMoteDbProgrammer.TryLoadChip(pBoardId, _fileName, out _errCodeList, out _returnCode))
+                        if (GenMoteDbProgrammer.TryLoadChip(pBoardId, _fileName, out _programOutput, out _returnCode))
                         {
                             // Reset is given 2000 ms; this matches the boot time used when the
                             // starting sequence number is 0.
-                            if (NordicCommandLineProgrammer.TryResetBoard(pBoardId, 2000, out _errCodeList, out _returnCode))
+                            if (NordicCommandLineProgrammer.TryResetBoard(pBoardId, 2000, out _programOutput, out _returnCode))
                             {
                                 Environment.Exit((int)CommandLineInterfaceErrorCodes.NO_ERROR);
                             }

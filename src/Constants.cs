@@ -142,7 +142,7 @@ namespace MoteTestConfig2
             using (var rng = new RNGCryptoServiceProvider())
             {
                 uint scale;
-                long partitionSize, rangeBeneficiaryIsPartitionOf;
+                long partitionSize, fullRange;
 
                 do
                 {
@@ -150,10 +150,10 @@ namespace MoteTestConfig2
                     scale = BitConverter.ToUInt32(bytes, 0);
                     // Rejection sampling: values in the top partial block of 2^32 are redrawn so
                     // every remainder modulo max is equally likely.
-                    rangeBeneficiaryIsPartitionOf = (long)uint.MaxValue + 1;
-                    partitionSize = rangeBeneficiaryIsPartitionOf % max;
+                    fullRange = (long)uint.MaxValue + 1;
+                    partitionSize = fullRange % max;
 
-                } while (scale >= rangeBeneficiaryIsPartitionOf - partitionSize); // ensures even distribution
+                } while (scale >= fullRange - partitionSize); // ensures even distribution
 
                 if (pAddDashes)
                 {

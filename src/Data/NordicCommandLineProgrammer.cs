@@ -46,7 +46,7 @@ namespace MoteTestConfig2.Data {
             if (RunNrfCommand(out lStringList, new string[] { "-i" }) == 0) {
                 // Drops every line that does not parse as an int, including the empty entry left
                 // by the split, so int.Parse below cannot fail.
-                lStringList.RemoveAll(IsValidNumber);
+                lStringList.RemoveAll(IsNotNumber);
                 lSerialNumbers.AddRange(lStringList.Select(int.Parse).ToList());
             }
             return lSerialNumbers;
@@ -74,7 +74,7 @@ namespace MoteTestConfig2.Data {
         /// <summary>
         /// True for strings that do not parse as an int. It is used as the removal predicate.
         /// </summary>
-        private static bool IsValidNumber(string s) {
+        private static bool IsNotNumber(string s) {
             int result;
             return !int.TryParse(s, out result);
         }
