@@ -77,22 +77,20 @@ namespace MoteTestConfig2.Views
 
             // Invoke lets these be called from worker threads; the animation controller belongs to
             // the UI thread.
-            this.Dispatcher.Invoke(new Action(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 ChangeAnimationState(false);
-            }
-                ));
+            });
 
         }
 
         public void PlayAnimation()
         {
 
-            this.Dispatcher.Invoke(new Action(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 ChangeAnimationState(true);
-            }
-               ));
+            });
         }
 
         private void ChangeAnimationState(bool pPlaying)
